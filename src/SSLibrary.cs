@@ -1023,8 +1023,7 @@ namespace SSCommon
             {
                 if ( d.Length == 1 )
                 {
-                    // The pad uses the untrimmed ADay, so " 5" gives "0 5", not "05".
-                    d = "0" + ADay;
+                    d = "0" + d;
                 }
             }
             catch

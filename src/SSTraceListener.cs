@@ -64,8 +64,6 @@ namespace SSCommon
         /// <param name="AMessage"></param>
         public override void WriteLine( string AMessage )
         {
-            // The text ends with CRLF, so the cross-thread branch below adds one more line break
-            // than the same-thread branch.
             string s = string.Format( "{0} {1}\r\n", DateTime.Now.ToString( DateTime.Now.ToString( "MM-dd-yyyy HH:mm:ss.ffff" ) ), AMessage );
             
             if ( _textBox == null ) return;
@@ -74,7 +72,7 @@ namespace SSCommon
             {
                 if ( _textBox.InvokeRequired )
                 {
-                    _textBox.Invoke( new AppendTextHandler( _textBox.AppendText ), s + "\n" );
+                    _textBox.Invoke( new AppendTextHandler( _textBox.AppendText ), s );
                 }
                 else
                 {
