@@ -680,8 +680,7 @@ namespace SSCommon
         /// <returns></returns>
         public static string QuotedString( string AString )
         {
-            // No escaping is done, so a quote or backslash inside AString produces invalid JSON.
-            string value = "\"" + AString + "\"";
+            string value = "\"" + AString?.Replace( "\\", "\\\\" ).Replace( "\"", "\\\"" ) + "\"";
             return value;
         }
 
@@ -740,6 +739,15 @@ namespace SSCommon
                         break;
                     case "trade":
                         value = ContentType.Trade;
+                        break;
+                    case "transactions":
+                        value = ContentType.Transactions;
+                        break;
+                    case "orders":
+                        value = ContentType.Orders;
+                        break;
+                    case "chart":
+                        value = ContentType.Chart;
                         break;
                     case "heartbeat":
                         value = ContentType.Heartbeat;
@@ -1072,10 +1080,10 @@ namespace SSCommon
         {
             decimal result = default;
 
+            if ( AValue < 0 ) throw new OverflowException( "Cannot calculate square root from a negative number" );
+
             try
             {
-                if ( AValue < 0 ) throw new OverflowException( "Cannot calculate square root from a negative number" );
-
                 decimal current;
                 decimal previous = (decimal)Math.Sqrt( (double)AValue );
 

@@ -31,10 +31,7 @@ namespace SSCommon
         {
             try
             {
-                // The inner ToString builds the timestamp text, and the outer call then uses that
-                // text as a format string. Letters in it are read as format codes, which can
-                // distort the time shown.
-                string s = string.Format( "{0} {1}\n", DateTime.Now.ToString( DateTime.Now.ToString( "MM-dd-yyyy HH:mm:ss.ffff" ) ), AMessage );
+                string s = string.Format( "{0} {1}\n", DateTime.Now.ToString( "MM-dd-yyyy HH:mm:ss.ffff" ), AMessage );
 
                 if ( _textBox == null )
                 {
@@ -64,7 +61,7 @@ namespace SSCommon
         /// <param name="AMessage"></param>
         public override void WriteLine( string AMessage )
         {
-            string s = string.Format( "{0} {1}\r\n", DateTime.Now.ToString( DateTime.Now.ToString( "MM-dd-yyyy HH:mm:ss.ffff" ) ), AMessage );
+            string s = string.Format( "{0} {1}\r\n", DateTime.Now.ToString( "MM-dd-yyyy HH:mm:ss.ffff" ), AMessage );
             
             if ( _textBox == null ) return;
 

@@ -181,6 +181,10 @@ namespace SSCommon.Tests
         {
             Assert.Equal( "Heartbeat", SSLibrary.ContentTypeToString( SSLibrary.ContentType.Heartbeat ) );
             Assert.Equal( SSLibrary.ContentType.Heartbeat, SSLibrary.StringToContentType( " Heartbeat " ) );
+            foreach ( SSLibrary.ContentType value in Enum.GetValues( typeof( SSLibrary.ContentType ) ) )
+            {
+                Assert.Equal( value, SSLibrary.StringToContentType( SSLibrary.ContentTypeToString( value ) ) );
+            }
             Assert.Equal( SSLibrary.ContentType.Transactions, SSLibrary.StringToContentType( "7" ) );
             Assert.Equal( SSLibrary.ContentType.Unknown, SSLibrary.StringToContentType( "nonsense" ) );
         }
@@ -229,7 +233,7 @@ namespace SSCommon.Tests
         {
             Assert.Equal( 1.5M, SSLibrary.Sqrt( 2.25M ) );
             Assert.Equal( 0M, SSLibrary.Sqrt( 0M ) );
-            Assert.Equal( 0M, SSLibrary.Sqrt( -4M ) );
+            Assert.Throws<OverflowException>( () => SSLibrary.Sqrt( -4M ) );
         }
 
         [Fact]
