@@ -32,10 +32,10 @@ namespace SSCommon
         public const int REALLY_SMALL_NUMBER = -99999999;
         public static bool IsLinux()
         {
-            // The PlatformID values 4 and 6 are Unix and MacOSX, and 128 is the value older Mono
-            // runtimes reported for Unix, so all three mean a non-Windows host.
-            int p = (int)Environment.OSVersion.Platform;
-            return (p == 4) || (p == 6) || (p == 128);
+            // 128 is the value older Mono runtimes reported for Unix; it has no PlatformID name.
+            // All three mean a non-Windows host.
+            PlatformID p = Environment.OSVersion.Platform;
+            return (p == PlatformID.Unix) || (p == PlatformID.MacOSX) || ((int)p == 128);
         }
 
         public static string DefaultDirectory { get; set; } = string.Empty;
