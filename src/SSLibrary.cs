@@ -797,7 +797,7 @@ namespace SSCommon
 
             for ( int index = 0; index < AList.Count(); index++ )
             {
-                string s = AList[index].ToString();
+                string s = AList[index];
                 int equals = s.IndexOf( '=' );
 
                 if ( equals < 0 )
@@ -841,7 +841,7 @@ namespace SSCommon
             {
                 // Only the low byte of each UTF-16 char is kept, so characters above U+00FF lose
                 // data and cannot be restored.
-                var byteToXor = (byte)((char)AData[i] ^ XORKey);
+                var byteToXor = (byte)(AData[i] ^ XORKey);
                 workBytes[i] = byteToXor;
             }
 
@@ -1061,7 +1061,7 @@ namespace SSCommon
             try
             {
                 // This is an exact comparison, so 1e-17 is not treated as zero.
-                isZero = (AValue.CompareTo( 0f ) == 0 ? true : false);
+                isZero = AValue.CompareTo( 0f ) == 0;
             }
             catch
             {
