@@ -141,14 +141,13 @@ namespace SSCommon
         /// </summary>
         public static void SaveToFile( string AFullPathAndFile, string AData )
         {
-            string filename = AFullPathAndFile;
             // GetDirectoryName returns null for a root path, and Trim then throws before anything
             // is written.
             string directory = Path.GetDirectoryName( AFullPathAndFile ).Trim();
 
             InitDirectory( directory );
 
-            File.WriteAllText( filename, AData );
+            File.WriteAllText( AFullPathAndFile, AData );
         }
 
         /// <summary>
@@ -158,7 +157,6 @@ namespace SSCommon
         public static string LoadFromFile( string AFullPathAndFile )
         {
             string data = string.Empty;
-            string filename = AFullPathAndFile;
             string directory = Path.GetDirectoryName( AFullPathAndFile ).Trim();
 
             // Creates the parent folder as a side effect, even though this is only a read.
@@ -166,9 +164,9 @@ namespace SSCommon
 
             try
             {
-                if ( File.Exists( filename ) )
+                if ( File.Exists( AFullPathAndFile ) )
                 {
-                    data = File.ReadAllText( filename );
+                    data = File.ReadAllText( AFullPathAndFile );
                 }
             }
             catch
@@ -418,11 +416,7 @@ namespace SSCommon
         /// <returns></returns>
         public static string OrderDirectionToString( OrderDirection AOrderDirection )
         {
-            string value;
-
-            value = AOrderDirection.ToString();
-
-            return value;
+            return AOrderDirection.ToString();
         }
 
         /// <summary>
@@ -461,11 +455,7 @@ namespace SSCommon
         /// <returns></returns>
         public static string OrderTypeToString( OrderType AOrderType )
         {
-            string value;
-
-            value = AOrderType.ToString();
-
-            return value;
+            return AOrderType.ToString();
         }
 
         /// <summary>
@@ -508,11 +498,7 @@ namespace SSCommon
         /// <returns></returns>
         public static string OrderStatusToString( OrderStatus AOrderStatus )
         {
-            string value;
-
-            value = AOrderStatus.ToString();
-
-            return value;
+            return AOrderStatus.ToString();
         }
 
         /// <summary>
@@ -680,8 +666,7 @@ namespace SSCommon
         /// <returns></returns>
         public static string QuotedString( string AString )
         {
-            string value = "\"" + AString?.Replace( "\\", "\\\\" ).Replace( "\"", "\\\"" ) + "\"";
-            return value;
+            return "\"" + AString?.Replace( "\\", "\\\\" ).Replace( "\"", "\\\"" ) + "\"";
         }
 
         /// <summary>
@@ -692,24 +677,18 @@ namespace SSCommon
         {
             // Year 1001 is used as a placeholder minimum instead of DateTime.MinValue, so callers
             // comparing against either value need to know which one was used.
-            DateTime dt = new DateTime( 1001, 1, 1 );
-            return dt;
+            return new DateTime( 1001, 1, 1 );
         }
 
         public static string MySqlFormattedDateTime( DateTime ADateTime )
         {
             // Uses HH for a 24-hour clock. A Kind or time zone is not included in the text.
-            string dtString = ADateTime.ToString( "yyyy-MM-dd HH:mm:ss" );
-            return dtString;
+            return ADateTime.ToString( "yyyy-MM-dd HH:mm:ss" );
         }
 
         public static string ContentTypeToString( ContentType AContentType )
         {
-            string value;
-
-            value = AContentType.ToString();
-
-            return value;
+            return AContentType.ToString();
         }
 
         public static ContentType StringToContentType( string AContentType )
@@ -928,8 +907,7 @@ namespace SSCommon
         public static string CleanPath( string APath )
         {
             // Ensures exactly one trailing backslash: "C:\data\\" becomes "C:\data\".
-            string s = APath.TrimEnd( '\\' ) + @"\";
-            return s;
+            return APath.TrimEnd( '\\' ) + @"\";
         }
 
         public static DateTime ConvertStringToDateTime( string ADateString )
